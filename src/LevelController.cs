@@ -158,7 +158,7 @@ public class LevelController : Singleton<LevelController>
             return null;
         }
 
-        return strArr[level].Split(',');
+        return strArr[Level].Split(',');
 
     }
 

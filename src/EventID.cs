@@ -1,0 +1,6 @@
+public enum EventID
+{
+    OnSetScore,
+    OnSliderLevel,
+    OnSoundBreak
+}

@@ -1,0 +1,7 @@
+public enum GameState
+{
+    Start,
+    Play,
+    GameComplete,
+    GameOver
+}
