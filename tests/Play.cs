@@ -70,7 +70,8 @@ public sealed class Play : IDisposable
 
     public static string Text(string name)
     {
-        return Named(name).GetComponentInChildren<Text>().text;
+        GameObject go = Named(name);
+        return (go.GetComponent<Text>() ?? go.transform.GetChild(0).GetComponent<Text>()).text;
     }
 
     public static bool Shown(string name)
@@ -110,5 +111,6 @@ public sealed class Play : IDisposable
     {
         Console.SetOut(console);
         Environment.SetEnvironmentVariable("http_proxy", null);
+        Directory.Delete(Data, true);
     }
 }
