@@ -54,6 +54,7 @@ public static class GameServer
                 body = File.Exists(file) ? File.ReadAllBytes(file) : null;
             }
             string status = body == null ? "404 Not Found" : "200 OK";
+            Console.WriteLine("GameServer " + string.Join(" ", request) + " " + status);
             body = body ?? Encoding.ASCII.GetBytes("not found");
             byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);

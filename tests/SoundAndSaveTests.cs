@@ -1,0 +1,41 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class SoundAndSaveTests
+{
+    [Fact]
+    public void VolumesAreSavedAndClipsPlayByAnyCaseOfTheirName()
+    {
+        using (Play play = new Play().Launch())
+        {
+            Assert.Equal(new[] { 0.4f, 1 }, new[] { AudioManager.Instance.musicSource.volume, AudioManager.Instance.audioSources[0].volume });
+            play.Run("click AudioManager.SetMusicVolume 0.25", "click AudioManager.SetEffectVolume 0.5");
+            play.Launch();
+            Assert.Equal("0.25", play.Printed("click AudioManager.GetMusicVolume").Trim());
+            Assert.Equal(new[] { 0.25f, 0.5f }, new[] { AudioManager.Instance.musicSource.volume, AudioManager.Instance.audioSources[0].volume });
+            Assert.Contains("plays ClickButton at volume 0.5", play.Printed("click GameManager.ShowShop"));
+            AudioManager.Instance.Play("gAMEoVER");
+            Assert.Equal("GameOver", AudioManager.Instance.audioSources[0].clip.name);
+            AudioManager.Instance.Play(null, "Coin");
+        }
+    }
+
+    [Fact]
+    public void SavedGamesComeBackWithTheirNames()
+    {
+        using (Play play = new Play())
+        {
+            Game.current = new Game();
+            Game.current.knight.name = "Ana";
+            Game.current.rogue.name = "Bo";
+            Game.current.wizard.name = "Cy";
+            SaveLoad.Save();
+            Assert.True(File.Exists(Path.Combine(play.Data, "savedGames.gd")));
+            SaveLoad.savedGames = new System.Collections.Generic.List<Game>();
+            SaveLoad.Load();
+            Game loaded = SaveLoad.savedGames[SaveLoad.savedGames.Count - 1];
+            Assert.Equal(new[] { "Ana", "Bo", "Cy" }, new[] { loaded.knight.name, loaded.rogue.name, loaded.wizard.name });
+        }
+    }
+}
