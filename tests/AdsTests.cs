@@ -1,5 +1,8 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +13,21 @@ public class AdsTests
         play.Run("click GameManager.StarGame", "wait 2");
         GameManager.Instance.GameOver();
         GameManager.Instance.gameState = GameState.GameOver;
+    }
+
+    /// <summary>
+    /// The database is read off the main thread, as Firebase does: frames run until the
+    /// condition holds, for at most five seconds.
+    /// </summary>
+    static bool Soon(Func<bool> condition)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!condition() && watch.ElapsedMilliseconds < 5000)
+        {
+            Engine.Frame();
+            Thread.Sleep(1);
+        }
+        return condition();
     }
 
     static string Database(string ads, string gift)
@@ -68,12 +86,12 @@ public class AdsTests
         string database = Database("0,1", "2,0");
         using (Play play = new Play(database: database).Launch())
         {
-            Assert.True(Play.Until(() => FirebaseManager.Instance.arrStringFull[0] == "0", 1));
+            Assert.True(Soon(() => FirebaseManager.Instance.arrStringFull[0] == "0"));
             Assert.Equal(new[] { "2", "0" }, FirebaseManager.Instance.arrStringReward);
             Assert.Contains("AdMob interstitial shown", play.Printed("click GameManager.GameContinue"));
             Assert.Contains("Unity Ads rewardedVideo shown", play.Printed("click GameManager.ShowRewardBasedVideo"));
             File.WriteAllText(database, File.ReadAllText(database).Replace("2,0", "1,2,0"));
-            play.Run("wait 0.1");
+            Assert.True(Soon(() => FirebaseManager.Instance.arrStringReward.Length == 3));
             Assert.Equal(new[] { "1", "2", "0" }, FirebaseManager.Instance.arrStringReward);
             play.Run("key Escape");
             Assert.True(Engine.quit);

@@ -97,7 +97,10 @@ namespace UnityEngine
             }
             coroutines.Clear();
             invokes.Clear();
-            posted.Clear();
+            lock (postLock)
+            {
+                posted.Clear();
+            }
             frameHooks.Clear();
             Firebase.FirebaseApp.instance = null;
             destroyQueue.Clear();
@@ -137,7 +140,7 @@ namespace UnityEngine
                     op.isDone = true;
                 }
             }
-            foreach (MonoBehaviour b in Live().Where(b => !b.started))
+            foreach (MonoBehaviour b in Live().Where(b => !b.started && b.Alive && b.gameObject.activeInHierarchy))
             {
                 b.started = true;
                 Call(b, "Start");
@@ -273,6 +276,7 @@ namespace UnityEngine
                 if (enable && c is Rigidbody2D body)
                 {
                     body.velocity = Vector2.zero;
+                    body.stillTime = 0;
                 }
                 if (c is MonoBehaviour b && !b.awoken)
                 {

@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics (UnityEngine): a plain subset. After FixedUpdate bodies move
 // by velocity and gravity; colliders that start to overlap get trigger or collision messages,
-// and a body that meets a solid collider without a Rigidbody2D stops against it.
+// and a body that meets a solid collider without a Rigidbody2D stops against it. A body that
+// has stayed at rest for half a second sleeps, and gets no stay messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,13 @@ namespace UnityEngine
         public float gravityScale = 1;
         [NonSerialized]
         internal Vector2? target;
+        [NonSerialized]
+        internal float stillTime;
+
+        internal bool asleep
+        {
+            get { return stillTime >= 0.5f; }
+        }
 
         public Vector2 position
         {
@@ -131,12 +139,20 @@ namespace UnityEngine
                     {
                         Stop(b.body, -normal, depth);
                     }
+                    if (was && (a.body == null || a.body.asleep) && (b.body == null || b.body.asleep))
+                    {
+                        continue;
+                    }
                     string message = was ? "OnCollisionStay2D" : "OnCollisionEnter2D";
                     messages.Add(() => Send(a.collider, message, Contact(b.collider, point, normal)));
                     messages.Add(() => Send(b.collider, message, Contact(a.collider, point, -normal)));
                 }
             }
             touching = now;
+            foreach (Shape shape in shapes.Where(s => s.body != null))
+            {
+                shape.body.stillTime = shape.body.velocity.magnitude < 0.01f ? shape.body.stillTime + Time.fixedDeltaTime : 0;
+            }
             messages.ForEach(m => m());
         }
 
