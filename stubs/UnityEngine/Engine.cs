@@ -167,7 +167,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        public static void Run(Action action)
+        internal static void Run(Action action)
         {
             try
             {
