@@ -120,7 +120,10 @@ public static class Host
         Console.WriteLine("error: no active " + name + " with a public method " + methodName);
     }
 
-    static IEnumerable<GameObject> All(GameObject go)
+    /// <summary>
+    /// An object and everything under it, depth first.
+    /// </summary>
+    public static IEnumerable<GameObject> All(GameObject go)
     {
         return new[] { go }.Concat(Enumerable.Range(0, go.transform.childCount).SelectMany(i => All(go.transform.GetChild(i).gameObject)));
     }

@@ -60,12 +60,7 @@ public sealed class Play : IDisposable
 
     public static GameObject Named(string name)
     {
-        return Engine.Roots.SelectMany(All).FirstOrDefault(g => g.name == name);
-    }
-
-    static IEnumerable<GameObject> All(GameObject go)
-    {
-        return new[] { go }.Concat(Enumerable.Range(0, go.transform.childCount).SelectMany(i => All(go.transform.GetChild(i).gameObject)));
+        return Engine.Roots.SelectMany(Host.All).FirstOrDefault(g => g.name == name);
     }
 
     public static string Text(string name)
