@@ -86,38 +86,32 @@ public static class Host
     }
 
     /// <summary>
-    /// A button press: the public method of the active object named NAME, or of the active
-    /// component of type NAME.
+    /// A button press: the first shown button under the Canvas wired to the handler NAME.METHOD,
+    /// and to the fixed argument VALUE where one is given.
     /// </summary>
-    static void Click(string target, string value)
+    static void Click(string handler, string value)
     {
-        int dot = target.LastIndexOf('.');
-        string name = target.Substring(0, Math.Max(dot, 0));
-        string methodName = target.Substring(dot + 1);
-        List<Component> components = Engine.Roots.SelectMany(All).Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).ToList();
-        List<Component> named = components.Where(c => c.name == name).ToList();
-        foreach (Component c in named.Count > 0 ? named : components.Where(c => c.GetType().Name == name))
+        OnClick button = Engine.Roots.Where(root => root.name == "Canvas").SelectMany(All).Where(g => g.activeInHierarchy)
+            .Select(g => g.GetComponent<OnClick>()).FirstOrDefault(b => b != null && b.target.GetType().Name + "." + b.method == handler && (value == null || b.argument == value));
+        if (button == null)
         {
-            MethodInfo method = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (value == null ? 0 : 1));
-            if (method != null)
+            Console.WriteLine("error: no shown button presses " + handler + (value == null ? string.Empty : " " + value));
+            return;
+        }
+        MethodInfo method = button.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).First(m => m.Name == button.method && m.GetParameters().Length == (button.argument == null ? 0 : 1));
+        object[] args = button.argument == null ? null : new[] { Convert.ChangeType(button.argument, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+        try
+        {
+            object result = method.Invoke(button.target, args);
+            if (method.ReturnType != typeof(void))
             {
-                object[] args = value == null ? null : new[] { Convert.ChangeType(value, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-                try
-                {
-                    object result = method.Invoke(c, args);
-                    if (method.ReturnType != typeof(void))
-                    {
-                        Console.WriteLine(Convert.ToString(result, CultureInfo.InvariantCulture));
-                    }
-                }
-                catch (TargetInvocationException ex)
-                {
-                    Engine.Report(ex);
-                }
-                return;
+                Console.WriteLine(Convert.ToString(result, CultureInfo.InvariantCulture));
             }
         }
-        Console.WriteLine("error: no active " + name + " with a public method " + methodName);
+        catch (TargetInvocationException ex)
+        {
+            Engine.Report(ex);
+        }
     }
 
     /// <summary>
@@ -130,7 +124,7 @@ public static class Host
 
     /// <summary>
     /// One line for each active object under the canvas and each world object that can be seen:
-    /// its path, its text, and for a world object its position.
+    /// its path, its text, for a world object its position, and for a button its handler.
     /// </summary>
     static void Show(GameObject go, string path)
     {
@@ -140,10 +134,11 @@ public static class Host
         }
         bool ui = go.transform is RectTransform;
         Text text = go.GetComponent<Text>();
+        OnClick button = go.GetComponent<OnClick>();
         if (ui || text != null || go.GetComponent<SpriteRenderer>() != null || go.GetComponent<SkeletonAnimation>() != null)
         {
             Vector3 p = go.transform.position;
-            Console.WriteLine(path + (text != null ? ": " + text.text : string.Empty) + (ui ? string.Empty : string.Format(CultureInfo.InvariantCulture, " @ {0:0.##},{1:0.##}", p.x, p.y)));
+            Console.WriteLine(path + (text != null ? ": " + text.text : string.Empty) + (ui ? string.Empty : string.Format(CultureInfo.InvariantCulture, " @ {0:0.##},{1:0.##}", p.x, p.y)) + (button != null ? " -> " + button.Handler : string.Empty));
         }
         for (int i = 0; i < go.transform.childCount; i++)
         {

@@ -610,6 +610,7 @@ public class GameManager : Singleton<GameManager> {
         // Update coin
         coin = coin - (int)Scrollview.Instance.carSelecter.coinBuy;
         textCoin.text = coin.ToString();
+        PlayerPrefs.SetInt(strCoin, coin);
         // Mở khóa oto
         PlayerPrefs.SetInt(Scrollview.Instance.imageCar.strImageCar, 1);
         Scrollview.Instance.imageCar.isBlock = false;

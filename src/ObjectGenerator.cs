@@ -164,7 +164,10 @@ public class ObjectGenerator : Singleton<ObjectGenerator>
         indexOrderItem = 0f;
         for (int i = 0; i < listItemDisPlay.Count; i++)
         {
-            Singleton<LevelController>.Instance.number += listItemDisPlay[i].GetNumberScale();
+            for (int j = 0; j < listItemDisPlay[i].GetNumberScale(); j++)
+            {
+                this.PostEvent(EventID.OnSliderLevel);
+            }
             
             Singleton<ObjectPools>.Instance.Deactivate(listItemDisPlay[i].gameObject);
         }

@@ -14,7 +14,6 @@ public class LaunchTests
             Assert.Equal(new[] { "0", "1", "2" }, new[] { Play.Text("textCoin"), Play.Text("textLevel"), Play.Text("textNextLevel") });
             Assert.Equal(new[] { "2 bps", "100%", "2", "2" }, new[] { Play.Text("textParamUpgradeSpeed"), Play.Text("textParamUpgradeDamage"), Play.Text("textCoinUpgradeSpeed"), Play.Text("textCoinUpgradeDamage") });
             Assert.True(Play.Shown("panelGameMenu") && Play.Shown("buttonReward") && Play.Shown("Car1(Clone)"));
-            Assert.StartsWith("error: ", play.Printed("click Nothing.Here"));
             GameManager.Instance.OnCoin(12);
             play.Launch();
             Assert.Equal("12", Play.Text("textCoin"));

@@ -100,14 +100,17 @@ public class MenuTests
     {
         using (Play play = new Play().Launch())
         {
-            play.Run("click GameManager.UpgradeSpeed", "click GameManager.UpgradeDamage");
-            Assert.Equal(new[] { "2 bps", "100%", "0" }, new[] { Play.Text("textParamUpgradeSpeed"), Play.Text("textParamUpgradeDamage"), Play.Text("textCoin") });
             GameManager.Instance.StarGame();
             EndGame();
             play.Run("click GameManager.ContinueGame_Over");
             Assert.True(Play.Shown("panelGameOver") && Play.Shown("panelHand") && !Play.Shown("panelGameMenu"));
-            play.Run("click GameManager.Reward", "wait 2", "click GameManager.Reward", "wait 2");
+            play.Run("click GameManager.ClickButtonImageUpgradeSpeed", "click GameManager.UpgradeSpeed", "click GameManager.ClickButtonImageUpgradeDamage", "click GameManager.UpgradeDamage");
+            Assert.Equal(new[] { "2 bps", "100%", "0" }, new[] { Play.Text("textParamUpgradeSpeed"), Play.Text("textParamUpgradeDamage"), Play.Text("textCoin") });
+            play.Run("click GameManager.ContinueGame_Over", "click GameManager.Reward", "wait 2");
+            GameManager.Instance.Reward();
+            play.Run("wait 2");
             Assert.Equal("50", Play.Text("textCoin"));
+            Assert.DoesNotContain("error", play.Output);
         }
     }
 
@@ -117,8 +120,9 @@ public class MenuTests
         using (Play play = new Play().Launch())
         {
             PlayerPrefs.SetInt("Hand", 1);
-            string[] buttons = { "GameContinue", "ContinueGame_Over", "GameContinue", "ContinueGame_Over", "GameContinue" };
-            int[] seen = buttons.Select(b => { play.Run("click GameManager." + b); return Interstitials(play); }).ToArray();
+            GameManager game = GameManager.Instance;
+            System.Action[] buttons = { game.GameContinue, game.ContinueGame_Over, game.GameContinue, game.ContinueGame_Over, game.GameContinue };
+            int[] seen = buttons.Select(b => { b(); Engine.Frame(); return Interstitials(play); }).ToArray();
             Assert.Equal(new[] { 1, 1, 2, 2, 3 }, seen);
         }
     }

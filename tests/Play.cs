@@ -53,8 +53,16 @@ public sealed class Play : IDisposable
     /// </summary>
     public string Printed(params string[] commands)
     {
+        return Printed(() => Run(commands));
+    }
+
+    /// <summary>
+    /// What the action prints.
+    /// </summary>
+    public string Printed(Action action)
+    {
         int mark = output.ToString().Length;
-        Run(commands);
+        action();
         return output.ToString().Substring(mark);
     }
 
@@ -83,11 +91,6 @@ public sealed class Play : IDisposable
             field = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
         }
         return (T)field.GetValue(target);
-    }
-
-    public static object Call(object target, string method, params object[] args)
-    {
-        return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
     }
 
     /// <summary>

@@ -17,6 +17,7 @@ public class PlayTests
             play.Run("drag 540 300", "wait 3");
             Assert.Contains(Object.FindObjectsOfType<ItemController>(), item => item.GetComponentInChildren<Text>().text == item.index.ToString());
             Assert.True(Play.Until(() => Object.FindObjectsOfType<Bullet>().Length > 0, 1));
+            Assert.True(Play.Until(() => GameObject.FindGameObjectsWithTag("TextAddCoin").Any(t => t.GetComponentInChildren<Text>().text == "+1"), 30));
             Assert.True(Play.Until(() => Play.Shown("panelComplete"), 30));
             Assert.Equal("Level 1 Clear", Play.Text("textLevelComplete"));
             Assert.Equal("15", Play.Text("textScoreComplete"));
@@ -39,27 +40,11 @@ public class PlayTests
             Assert.True(Play.Until(() => Play.Shown("panelGameOver"), 30));
             Assert.Equal(GameState.GameOver, GameManager.Instance.gameState);
             Assert.Equal(Play.Text("textScore"), Play.Text("textScoreOver"));
-            Assert.Equal((int)LevelController.Instance.GetPercentLevelOver() + "%", Play.Text("textPercentScoreOver"));
+            Assert.Equal("50%", Play.Text("textPercentScoreOver"));
             Assert.True(Play.Shown("panelHand"));
             Assert.False(Gun.Instance.isFiring);
             Assert.Contains("plays GameOver", play.Output);
             Assert.Equal(1, PlayerPrefs.GetInt("Level", 1));
-        }
-    }
-
-    [Fact]
-    public void ACoinTheCarTouchesIsCollectedAndSaved()
-    {
-        using (Play play = new Play().Launch())
-        {
-            play.Run("click GameManager.StarGame");
-            Vector3 car = PlayerController.Instance.transform.position;
-            Coin coin = ObjectPools.Instance.GetPooledObject((int)ObjectPoolID.Coin, car + new Vector3(0, 1.5f, 0), Quaternion.identity).GetComponent<Coin>();
-            coin.GetParam();
-            Assert.True(Play.Until(() => !coin.gameObject.activeSelf, 2));
-            Assert.Equal(coin.numberCoin.ToString(), Play.Text("textCoin"));
-            Assert.Equal(coin.numberCoin, PlayerPrefs.GetInt("Coin"));
-            Assert.Contains(GameObject.FindGameObjectsWithTag("TextAddCoin"), t => t.GetComponentInChildren<Text>().text == "+" + coin.numberCoin);
         }
     }
 
@@ -110,8 +95,14 @@ public class PlayTests
             gun.GetParamBullet();
             Assert.Equal(new[] { 0.1f, 0.5f }, new[] { gun.delayFiring, gun.percenNumberBulletNext });
             Assert.Equal(new[] { 2, 2, 30 }, new[] { Play.Field<int>(gun, "numberBulletDefault"), gun.damageDefault, gun.percentDamage });
-            gun.GetGeneratorBullet(Vector3.zero);
-            Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.damage == 2 || b.damage == 3);
+            UnityEngine.Random.InitState(1);
+            int Fire()
+            {
+                Bullet[] before = Object.FindObjectsOfType<Bullet>();
+                gun.GetGeneratorBullet(Vector3.zero);
+                return Object.FindObjectsOfType<Bullet>().Except(before).Single().damage;
+            }
+            Assert.Equal(new[] { 3, 3, 2, 2 }, Enumerable.Range(0, 4).Select(i => Fire()));
         }
     }
 

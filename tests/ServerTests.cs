@@ -44,12 +44,14 @@ public class ServerTests
     {
         using (Play play = new Play(Serve(Sample)).Launch())
         {
-            play.Run("wait 0.1", "click GameManager.StarGame", "click GameManager.GameOver", "wait 0.1");
+            play.Run("wait 0.1", "click GameManager.StarGame");
+            GameManager.Instance.GameOver();
+            play.Run("wait 0.1");
             Assert.True(Play.Shown("ScrowviewOtherApp"));
             Assert.Equal(new[] { "Space Run", "Jelly Pop" }, Buttons().Select(b => b.GetComponentInChildren<Text>().text));
             Assert.Equal(new[] { 0.96f, 1.28f }, Buttons().Select(b => b.GetComponent<Image>().sprite.bounds.size.x));
             Assert.Equal(2, Directory.GetFiles(play.Data).Count(f => Path.GetFileName(f).StartsWith("aHR0")));
-            Assert.Contains("OpenURL https://store.example/space-run", play.Printed("click ButtonOtherApp(Clone).Onclick"));
+            Assert.Contains("OpenURL https://store.example/space-run", play.Printed("click ButtonGameOtherApp.Onclick"));
         }
     }
 
@@ -79,7 +81,8 @@ public class ServerTests
     {
         using (Play play = new Play().Launch())
         {
-            play.Run("wait 1", "click GameManager.StarGame", "click GameManager.GameOver");
+            play.Run("wait 1", "click GameManager.StarGame");
+            GameManager.Instance.GameOver();
             Assert.False(Play.Shown("ScrowviewOtherApp") || Play.Shown("dialogPBM") || Play.Shown("dialogAds"));
             Assert.Empty(OtherApp.Instance.listApp);
             Assert.DoesNotContain("Exception", play.Output);
@@ -92,7 +95,9 @@ public class ServerTests
         string list = "{\"list\": [{\"name\": \"A\", \"linkdown\": \"a\", \"linkpic\": \"http://appservice.example:7982/images/space-run.png\"}, {\"name\": \"B\", \"linkdown\": \"b\", \"linkpic\": \"http://appservice.example:7982/images/space-run.png\"}]}";
         using (Play play = new Play(Serve(Folder("appservice.example/MiniGame/service/getfreecoin", list))).Launch())
         {
-            play.Run("wait 0.1", "click GameManager.StarGame", "click GameManager.GameOver", "wait 0.1");
+            play.Run("wait 0.1", "click GameManager.StarGame");
+            GameManager.Instance.GameOver();
+            play.Run("wait 0.1");
             Assert.All(Buttons(), b => Assert.NotNull(b.GetComponent<Image>().sprite));
             Assert.Single(Regex.Matches(play.Output, "GET http://appservice.example:7982/images/space-run.png"));
         }

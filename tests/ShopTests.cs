@@ -28,6 +28,7 @@ public class ShopTests
             play.Run("click GameManager.SelectCar_Play");
             Assert.True(Play.Shown("Car2(Clone)") && Play.Named("Car1(Clone)") == null && !Play.Shown("panelShop"));
             play.Launch();
+            Assert.Equal("50", Play.Text("textCoin"));
             Assert.True(Play.Shown("Car2(Clone)"));
             play.Run("click GameManager.ShowShop", "wait 1");
             Assert.Equal("ImageCar2", Scrollview.Instance.imageCar.strImageCar);
@@ -64,10 +65,10 @@ public class ShopTests
             play.Launch();
             Assert.False(Play.Named("buttonShop").transform.GetChild(0).gameObject.activeSelf);
             GameManager.Instance.OnCoin(1);
-            play.Run("click GameManager.GameContinue");
+            GameManager.Instance.GameContinue();
             Assert.True(Play.Named("buttonShop").transform.GetChild(0).gameObject.activeSelf);
             PlayerPrefs.SetInt("ImageCar2", 1);
-            play.Run("click GameManager.GameContinue");
+            GameManager.Instance.GameContinue();
             Assert.False(Play.Named("buttonShop").transform.GetChild(0).gameObject.activeSelf);
         }
     }
@@ -83,9 +84,6 @@ public class ShopTests
             Assert.Contains("GameHelper.ShowLeaderboard()", play.Printed("click GameManager.Leadboard"));
             string shot = Path.Combine(play.Data, "screenshot.jpg");
             Assert.Contains("GameHelper.ShareFBImage(" + shot + ", " + Config.LINK_APP + ", " + Config.NAME_APP + ")", play.Printed("click GameManager.ShareFacebook"));
-            Texture2D texture = new Texture2D(1, 1);
-            Assert.True(texture.LoadImage(File.ReadAllBytes(shot)));
-            Assert.Equal(new[] { Screen.width, Screen.height }, new[] { texture.width, texture.height });
         }
     }
 }

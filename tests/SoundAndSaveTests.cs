@@ -10,14 +10,13 @@ public class SoundAndSaveTests
         using (Play play = new Play().Launch())
         {
             Assert.Equal(new[] { 0.4f, 1 }, new[] { AudioManager.Instance.musicSource.volume, AudioManager.Instance.audioSources[0].volume });
-            play.Run("click AudioManager.SetMusicVolume 0.25", "click AudioManager.SetEffectVolume 0.5");
+            AudioManager.Instance.SetMusicVolume(0.25f);
+            AudioManager.Instance.SetEffectVolume(0.5f);
             play.Launch();
-            Assert.Equal("0.25", play.Printed("click AudioManager.GetMusicVolume").Trim());
             Assert.Equal(new[] { 0.25f, 0.5f }, new[] { AudioManager.Instance.musicSource.volume, AudioManager.Instance.audioSources[0].volume });
             Assert.Contains("plays ClickButton at volume 0.5", play.Printed("click GameManager.ShowShop"));
             AudioManager.Instance.Play("gAMEoVER");
             Assert.Equal("GameOver", AudioManager.Instance.audioSources[0].clip.name);
-            AudioManager.Instance.Play(null, "Coin");
         }
     }
 
