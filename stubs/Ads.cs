@@ -9,13 +9,10 @@ namespace GoogleMobileAds.Api
 {
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message;
     }
 
     public class Reward : EventArgs
     {
-        public string Type;
-        public double Amount;
     }
 
     public class AdSize
@@ -159,7 +156,7 @@ namespace GoogleMobileAds.Api
             Watch("rewarded video", () =>
             {
                 OnAdStarted?.Invoke(this, EventArgs.Empty);
-                OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
             });
         }
     }
@@ -174,13 +171,11 @@ namespace AudienceNetwork
 
     public enum AdSize
     {
-        BANNER_HEIGHT_50,
-        BANNER_HEIGHT_90
+        BANNER_HEIGHT_50
     }
 
     public enum AdPosition
     {
-        CUSTOM,
         TOP,
         BOTTOM
     }
@@ -195,6 +190,7 @@ namespace AudienceNetwork
     public class AdView
     {
         bool disposed;
+        readonly int height;
         public FBAdViewBridgeCallback AdViewDidLoad;
         public FBAdViewBridgeCallback AdViewWillLogImpression;
         public FBAdViewBridgeCallback AdViewDidClick;
@@ -202,6 +198,7 @@ namespace AudienceNetwork
 
         public AdView(string placementId, AdSize size)
         {
+            height = int.Parse(size.ToString().Substring("BANNER_HEIGHT_".Length));
         }
 
         public void Register(GameObject gameObject)
@@ -215,16 +212,17 @@ namespace AudienceNetwork
 
         public bool Show(AdPosition position)
         {
-            Console.WriteLine("Audience Network banner shown at " + position);
-            return true;
+            return Show(position == AdPosition.TOP ? 0 : Screen.height - height);
         }
 
         /// <summary>
-        /// Places the banner at a height; the game uses one off the screen to hide it.
+        /// Places the banner's top edge y pixels below the top of the screen: it is shown where it
+        /// fits on the screen, and hidden where it lies off it, as the game hides it.
         /// </summary>
         public bool Show(double y)
         {
-            Console.WriteLine("Audience Network banner hidden");
+            bool shown = y >= 0 && y + height <= Screen.height;
+            Console.WriteLine("Audience Network banner " + (shown ? "shown at y " + y : "hidden"));
             return true;
         }
 

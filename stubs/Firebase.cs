@@ -56,7 +56,6 @@ namespace Firebase.Database
 {
     public class DatabaseError
     {
-        public string Message;
     }
 
     public class DataSnapshot
@@ -125,12 +124,12 @@ namespace Firebase.Database
                     {
                         text = File.ReadAllText(DatabaseFile());
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         text = string.Empty;
                         if (last == null)
                         {
-                            value(this, new ValueChangedEventArgs { DatabaseError = new DatabaseError { Message = ex.Message } });
+                            value(this, new ValueChangedEventArgs { DatabaseError = new DatabaseError() });
                         }
                     }
                     if (text.Length > 0 && text != last)

@@ -79,6 +79,8 @@ namespace SimpleJSON
 
 namespace MiniJSON
 {
+    // A namespace reaches another assembly only through a type in it: without this one,
+    // `using MiniJSON;` in the scripts does not build.
     public static class Json
     {
     }

@@ -1,23 +1,18 @@
-// Stand-in for the Spine runtime (Spine, Spine.Unity): the animation player only records the
-// animation set on each track.
+// Stand-in for the Spine runtime (Spine, Spine.Unity): the animation player takes the calls and
+// plays nothing.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Spine
 {
     public class AnimationState
     {
-        public Dictionary<int, string> tracks = new Dictionary<int, string>();
-
         public void SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            tracks[trackIndex] = animationName;
         }
 
         public void ClearTrack(int trackIndex)
         {
-            tracks.Remove(trackIndex);
         }
     }
 }

@@ -71,7 +71,7 @@ public class AdsTests
     {
         using (Play play = new Play().Launch())
         {
-            Assert.EndsWith("Audience Network banner shown at BOTTOM", play.Output.Split('\n').Last(l => l.Contains("banner")).Trim());
+            Assert.EndsWith("Audience Network banner shown at y 1870", play.Output.Split('\n').Last(l => l.Contains("banner")).Trim());
             PlayerPrefs.SetInt("Hand", 1);
             GameManager.Instance.StarGame();
             Assert.Contains("Audience Network banner hidden", play.Printed(GameManager.Instance.GameOver));

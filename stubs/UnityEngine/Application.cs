@@ -30,9 +30,7 @@ namespace UnityEngine
     public enum ThreadPriority
     {
         Low,
-        BelowNormal,
-        Normal,
-        High
+        Normal
     }
 
     public static class Application

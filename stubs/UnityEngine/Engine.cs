@@ -224,7 +224,7 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Live()
         {
-            return Find<MonoBehaviour>().Where(b => b.enabled).ToList();
+            return Find<MonoBehaviour>().ToList();
         }
 
         internal static MethodInfo Method(Type type, string name)

@@ -66,7 +66,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject;
-        public Collider2D collider;
         public ContactPoint2D[] contacts;
 
         public Transform transform
@@ -103,7 +102,7 @@ namespace UnityEngine
                 body.velocity = body.velocity + gravity * body.gravityScale * Time.fixedDeltaTime;
                 body.position = body.position + body.velocity * Time.fixedDeltaTime;
             }
-            List<Shape> shapes = Engine.Find<Collider2D>().Where(c => c.enabled).Select(ShapeOf).ToList();
+            List<Shape> shapes = Engine.Find<Collider2D>().Select(ShapeOf).ToList();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             List<Action> messages = new List<Action>();
             for (int i = 0; i < shapes.Count; i++)
@@ -232,7 +231,7 @@ namespace UnityEngine
 
         static Collision2D Contact(Collider2D other, Vector2 point, Vector2 normal)
         {
-            return new Collision2D { gameObject = other.gameObject, collider = other, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };
+            return new Collision2D { gameObject = other.gameObject, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };
         }
 
         static void Send(Collider2D to, string message, object argument)

@@ -76,12 +76,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Bounds bounds;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, bounds = new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)) };
+            return new Sprite { bounds = new Bounds { size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0) } };
         }
     }
 
@@ -95,7 +94,7 @@ namespace UnityEngine
             {
                 Vector3 scale = transform.lossyScale;
                 Vector3 size = sprite == null ? Vector3.zero : sprite.bounds.size;
-                return new Bounds(transform.position, new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0));
+                return new Bounds { size = new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0) };
             }
         }
     }
@@ -129,8 +128,7 @@ namespace UnityEngine
         Began,
         Moved,
         Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public enum KeyCode
@@ -141,7 +139,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
