@@ -92,7 +92,7 @@ public static class Host
     static void Click(string handler, string value)
     {
         OnClick button = Engine.Roots.Where(root => root.name == "Canvas").SelectMany(All).Where(g => g.activeInHierarchy)
-            .Select(g => g.GetComponent<OnClick>()).FirstOrDefault(b => b != null && b.target.GetType().Name + "." + b.method == handler && (value == null || b.argument == value));
+            .Select(g => g.GetComponent<OnClick>()).FirstOrDefault(b => b != null && b.Name == handler && (value == null || b.argument == value));
         if (button == null)
         {
             Console.WriteLine("error: no shown button presses " + handler + (value == null ? string.Empty : " " + value));

@@ -11,8 +11,7 @@ public class AdsTests
     static void GameOverWithBalls(Play play)
     {
         play.Run("click GameManager.StarGame", "wait 2");
-        GameManager.Instance.GameOver();
-        GameManager.Instance.gameState = GameState.GameOver;
+        Play.EndGame();
     }
 
     /// <summary>

@@ -16,12 +16,6 @@ public class MenuTests
         Assert.True(Play.Until(() => Play.Shown("panelComplete"), 3));
     }
 
-    static void EndGame()
-    {
-        GameManager.Instance.GameOver();
-        GameManager.Instance.gameState = GameState.GameOver;
-    }
-
     static int Interstitials(Play play)
     {
         return Regex.Matches(play.Output, "interstitial shown").Count;
@@ -51,7 +45,7 @@ public class MenuTests
         {
             play.Run("click GameManager.StarGame", "touch 700 300", "drag 900 300", "release");
             EventDispatcher.Instance.PostEvent(EventID.OnSetScore, null);
-            EndGame();
+            Play.EndGame();
             play.Run("click GameManager.ClickButtonImageUpgradeSpeed");
             Assert.False(Play.Shown("panelHand"));
             string printed = play.Printed("click GameManager.ContinueGame_Over");
@@ -101,7 +95,7 @@ public class MenuTests
         using (Play play = new Play().Launch())
         {
             GameManager.Instance.StarGame();
-            EndGame();
+            Play.EndGame();
             play.Run("click GameManager.ContinueGame_Over");
             Assert.True(Play.Shown("panelGameOver") && Play.Shown("panelHand") && !Play.Shown("panelGameMenu"));
             play.Run("click GameManager.ClickButtonImageUpgradeSpeed", "click GameManager.UpgradeSpeed", "click GameManager.ClickButtonImageUpgradeDamage", "click GameManager.UpgradeDamage");

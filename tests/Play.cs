@@ -83,6 +83,15 @@ public sealed class Play : IDisposable
         return go != null && go.activeInHierarchy;
     }
 
+    /// <summary>
+    /// A game over as a ball reaching the car ends it.
+    /// </summary>
+    public static void EndGame()
+    {
+        GameManager.Instance.GameOver();
+        GameManager.Instance.gameState = GameState.GameOver;
+    }
+
     public static T Field<T>(object target, string name)
     {
         FieldInfo field = null;
