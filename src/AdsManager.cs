@@ -78,7 +78,7 @@ public class AdsManager : Singleton<AdsManager>
             int _typeAds = countInitialization + i;
             if (_typeAds >= mangNumberAds.Length)
             {
-                _typeAds = _typeAds - mangNumberAds.Length;
+                _typeAds = _typeAds % mangNumberAds.Length;
             }
             adsReady = SelectInterstitialAds(mangNumberAds[_typeAds]);
             if (adsReady == true)
@@ -91,7 +91,7 @@ public class AdsManager : Singleton<AdsManager>
             SelectInterstitialAds("0");
         }
         countInitialization++;
-        if (countInitialization == mangNumberAds.Length)
+        if (countInitialization >= mangNumberAds.Length)
         {
             countInitialization = 0;
         }
@@ -149,7 +149,7 @@ public class AdsManager : Singleton<AdsManager>
             int _typeAds = countRewardBasedVideo + i;
             if (_typeAds >= mangNumberAds.Length)
             {
-                _typeAds = _typeAds - mangNumberAds.Length;
+                _typeAds = _typeAds % mangNumberAds.Length;
             }
             adsReady = SelectRewardedVideo(mangNumberAds[_typeAds]);
             if (adsReady == true)
@@ -162,7 +162,7 @@ public class AdsManager : Singleton<AdsManager>
             adsReady = SelectRewardedVideo("0");
         }
         countRewardBasedVideo++;
-        if (countRewardBasedVideo == mangNumberAds.Length)
+        if (countRewardBasedVideo >= mangNumberAds.Length)
         {
             countRewardBasedVideo = 0;
         }

@@ -39,9 +39,11 @@ public class DialogManager : Singleton<DialogManager> {
         UnityWebRequest www = UnityWebRequest.Get(url);
         yield return www.SendWebRequest();
         if (www.isNetworkError || www.isHttpError) {
+            www.Dispose();
         }
         else {
             byte[] bytes = www.downloadHandler.data;
+            www.Dispose();
             string chuoiJSON = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
             JSONNode uresult = JSON.Parse(chuoiJSON);
             string link = (string)uresult["link"];
@@ -60,7 +62,7 @@ public class DialogManager : Singleton<DialogManager> {
 
             if (linkads.Length > 0 && imageads.Length > 0) {
                 byte[] dataPath = Encoding.UTF8.GetBytes(imageads);
-                string base64ImageName = Convert.ToBase64String(dataPath);
+                string base64ImageName = Convert.ToBase64String(dataPath).Replace('/', '_');
                 string filenameAds = Application.persistentDataPath + folder + "/" + base64ImageName;
 
                 PlayerPrefs.SetString(LINK_ADS, linkads);
@@ -77,17 +79,19 @@ public class DialogManager : Singleton<DialogManager> {
         UnityWebRequest www = UnityWebRequest.Get(image);
         yield return www.SendWebRequest();
         if (www.isNetworkError || www.isHttpError) {
+            www.Dispose();
             yield break;
         }
 
         byte[] dataPath = Encoding.UTF8.GetBytes(image);
-        string base64ImageName = Convert.ToBase64String(dataPath);
+        string base64ImageName = Convert.ToBase64String(dataPath).Replace('/', '_');
         string filenameAds = Application.persistentDataPath + folder + "/" + base64ImageName;
         if (!Directory.Exists(Application.persistentDataPath + folder)) {
             Directory.CreateDirectory(Application.persistentDataPath + folder);
         }
 
         byte[] fileData = www.downloadHandler.data;
+        www.Dispose();
 		File.WriteAllBytes(filenameAds, fileData);
     }
 

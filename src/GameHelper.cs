@@ -14,6 +14,7 @@ public class GameHelper
         Texture2D screenImage = ScreenCapture.CaptureScreenshotAsTexture();
         //Save Image
         byte[] bytes = screenImage.EncodeToJPG();
+        Object.Destroy(screenImage);
         string filePath = Path.Combine(Application.persistentDataPath, "screenshot.jpg");
         File.WriteAllBytes(filePath, bytes);
         AndroidJavaClass activityClass = new AndroidJavaClass("com.helper.GameHelper");

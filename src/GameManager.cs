@@ -567,7 +567,7 @@ public class GameManager : Singleton<GameManager> {
     {
         AudioManager.Instance.Play("ClickButton");
         panelShop.SetActive(false);
-        Upgrade.SetActive(false);
+        Upgrade.SetActive(true);
     }
     public void SelectCar_Play()
     {

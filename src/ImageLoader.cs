@@ -41,9 +41,11 @@ public class ImageLoader : Singleton<ImageLoader>
         waiting.Remove(image);
         if (www.isNetworkError || www.isHttpError)
         {
+            www.Dispose();
             yield break;
         }
         File.WriteAllBytes(file, www.downloadHandler.data);
+        www.Dispose();
         foreach (ImageLoaderModel model in models)
         {
             model.CallCallback(file);

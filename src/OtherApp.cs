@@ -56,8 +56,10 @@ public class OtherApp : Singleton<OtherApp> {
 
         if (www.isNetworkError || www.isHttpError) {
             isProcessing = false;
+            www.Dispose();
         } else {
             byte[] bytes = www.downloadHandler.data;
+            www.Dispose();
             string chuoiJSON = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
             JSONNode uresult = JSON.Parse(chuoiJSON);
 
@@ -79,10 +81,12 @@ public class OtherApp : Singleton<OtherApp> {
         isProcessing = false;
         if (www.isNetworkError || www.isHttpError)
         {
+            www.Dispose();
             yield break;
         }
         else {
             byte[] bytes = www.downloadHandler.data;
+            www.Dispose();
             string chuoiJSON = System.Text.Encoding.UTF8.GetString (bytes, 0, bytes.Length);
             JSONNode uresult = JSON.Parse(chuoiJSON);
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 
@@ -20,9 +21,30 @@ public static class SaveLoad
         if(File.Exists(UnityEngine.Application.persistentDataPath + "/savedGames.gd"))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(UnityEngine.Application.persistentDataPath + "/savedGames.gd",FileMode.Open);
-            savedGames = (List<Game>)bf.Deserialize(file);
-            file.Close();
+            bf.Binder = new SavedGamesBinder();
+            using (FileStream file = File.Open(UnityEngine.Application.persistentDataPath + "/savedGames.gd",FileMode.Open))
+            {
+                savedGames = (List<Game>)bf.Deserialize(file);
+            }
         }
     } 
+
+    /// <summary>
+    /// The save file is read back only as the types it is written with; any other type in it stops
+    /// the load.
+    /// </summary>
+    class SavedGamesBinder : SerializationBinder
+    {
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            foreach (System.Type type in new[] { typeof(List<Game>), typeof(Game), typeof(Character) })
+            {
+                if (type.FullName == typeName)
+                {
+                    return type;
+                }
+            }
+            throw new SerializationException("Not a saved game: " + typeName);
+        }
+    }
 }

@@ -66,6 +66,19 @@ public class AdsTests
     }
 
     [Fact]
+    public void AVideoThatFailedToLoadRewardsOnceWhenLoadedAgain()
+    {
+        using (Play play = new Play().Launch())
+        {
+            AdsManager.Instance.theAdsAdmob.HandleRewardBasedVideoFailedToLoad(null, null);
+            int rewards = 0;
+            AdsManager.OnRewardBasedVideo += () => rewards++;
+            play.Run("click GameManager.ShowRewardBasedVideo", "wait 1", "click GameManager.ShowRewardBasedVideo", "wait 1");
+            Assert.Equal(2, rewards);
+        }
+    }
+
+    [Fact]
     public void TheBannerFollowsThePlayAndFallsBackToAdMob()
     {
         using (Play play = new Play().Launch())
@@ -94,6 +107,10 @@ public class AdsTests
             File.WriteAllText(database, File.ReadAllText(database).Replace("2,0", "1,2,0"));
             Assert.True(Soon(() => FirebaseManager.Instance.arrStringReward.Length == 3));
             Assert.Equal(new[] { "1", "2", "0" }, FirebaseManager.Instance.arrStringReward);
+            Assert.Contains("Unity Ads rewardedVideo shown", play.Printed(GameManager.Instance.ShowRewardBasedVideo));
+            File.WriteAllText(database, File.ReadAllText(database).Replace("1,2,0", "0"));
+            Assert.True(Soon(() => FirebaseManager.Instance.arrStringReward.Length == 1));
+            Assert.Contains("AdMob rewarded video shown", play.Printed(GameManager.Instance.ShowRewardBasedVideo));
             play.Run("key Escape");
             Assert.True(Engine.quit);
         }

@@ -77,6 +77,21 @@ public class ServerTests
     }
 
     [Fact]
+    public void APromoPictureWhoseNameHasASlashIsKeptAndShown()
+    {
+        string reply = "{\"link\": \"\", \"text\": \"\", \"linkpr\": \"https://store.example/promo\", \"imgpr\": \"http://gameservice.example:7982/images/promo-2.png?v=2\"}";
+        string folder = Folder("gameservice.example/paymentgame/naptien/getverupdate", reply);
+        File.Copy(Path.Combine(folder, "gameservice.example/images/promo.png"), Path.Combine(folder, "gameservice.example/images/promo-2.png"));
+        using (Play play = new Play(Serve(folder)).Launch())
+        {
+            play.Run("wait 1");
+            play.Launch();
+            play.Run("wait 1");
+            Assert.True(Play.Shown("dialogAds"));
+        }
+    }
+
+    [Fact]
     public void WithoutTheServerThereIsNoListAndNoDialog()
     {
         using (Play play = new Play().Launch())

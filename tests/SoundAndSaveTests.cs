@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +38,11 @@ public class SoundAndSaveTests
             SaveLoad.Load();
             Game loaded = SaveLoad.savedGames[SaveLoad.savedGames.Count - 1];
             Assert.Equal(new[] { "Ana", "Bo", "Cy" }, new[] { loaded.knight.name, loaded.rogue.name, loaded.wizard.name });
+            using (FileStream file = File.Create(Path.Combine(play.Data, "savedGames.gd")))
+            {
+                new BinaryFormatter().Serialize(file, new List<string> { "Ana" });
+            }
+            Assert.Throws<SerializationException>(SaveLoad.Load);
         }
     }
 }

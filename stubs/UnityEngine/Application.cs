@@ -246,5 +246,10 @@ namespace UnityEngine.Networking
             }
             return new UnityWebRequestAsyncOperation { isDone = true, progress = 1 };
         }
+
+        public void Dispose()
+        {
+            downloadHandler = null;
+        }
     }
 }

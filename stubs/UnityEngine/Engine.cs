@@ -341,7 +341,11 @@ namespace UnityEngine
                 component.gameObject.components.Remove(component);
                 return;
             }
-            GameObject go = (GameObject)obj;
+            if (!(obj is GameObject go))
+            {
+                obj.destroyed = true;
+                return;
+            }
             go.transform.SetParent(null, false);
             Stack<Transform> stack = new Stack<Transform>(new[] { go.transform });
             while (stack.Count > 0)
