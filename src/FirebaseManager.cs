@@ -13,8 +13,8 @@ public class FirebaseManager : Singleton<FirebaseManager>
     public string[] arrStringFull = new string[] { "1", "0" };
     [HideInInspector]
     public string[] arrStringReward = new string[] { "1", "0" };
-    string string1 = "game_config";
-    string string2 = "android";
+    string keyConfig = "game_config";
+    string keyPlatform = "android";
     string keyFull = "step_show_ads";
     string keyReward = "step_show_gift";
     DependencyStatus dependencyStatus = DependencyStatus.UnavailableOther;
@@ -69,7 +69,7 @@ public class FirebaseManager : Singleton<FirebaseManager>
         if (app.Options.DatabaseUrl != null)
             FirebaseEditorExtensions.SetEditorDatabaseUrl(app, app.Options.DatabaseUrl);
         FirebaseDatabase.DefaultInstance
-          .GetReference(string1).Child(string2).GetValueAsync().ContinueWith(task => {
+          .GetReference(keyConfig).Child(keyPlatform).GetValueAsync().ContinueWith(task => {
               if (task.IsFaulted)
               {
                   arrStringFull = new string[] { "1", "0" };
@@ -84,7 +84,7 @@ public class FirebaseManager : Singleton<FirebaseManager>
               }
           });
         FirebaseDatabase.DefaultInstance
-          .GetReference(string1).Child(string2).ValueChanged += HandleValueChanged;
+          .GetReference(keyConfig).Child(keyPlatform).ValueChanged += HandleValueChanged;
     }
 
     void HandleValueChanged(object sender, ValueChangedEventArgs args)

@@ -192,10 +192,10 @@ public class GameManager : Singleton<GameManager> {
         quad1.transform.position = new Vector3(changeX1, quad1.transform.position.y, quad1.transform.position.z);
         quad2.transform.position = new Vector3(changeX2, quad2.transform.position.y, quad2.transform.position.z);
         // Khởi tạo ảnh oto
-        int cp = PlayerPrefs.GetInt(strImageSelecter, 0);
+        int indexImageSelecter = PlayerPrefs.GetInt(strImageSelecter, 0);
         // The saved index selects the prefab directly, so it must stay within carPrefabs; a
         // missing key falls back to the first car.
-        Instantiate(carPrefabs[cp], pointCarStart.transform.position, Quaternion.identity);
+        Instantiate(carPrefabs[indexImageSelecter], pointCarStart.transform.position, Quaternion.identity);
         // ParamSpeed
         paramSpeed = PlayerPrefs.GetInt(strParamSpeed, 2);
         // ParamDamage

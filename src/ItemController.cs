@@ -384,11 +384,11 @@ public class ItemController : MonoBehaviour
     /// </summary>
     public Sprite GetSpriteItem(ItemController item)
     {
-        int index = item.indexDefault;
+        int indexStart = item.indexDefault;
 
-        if (index < 21)
+        if (indexStart < 21)
         {
-            if (item.index <= index && item.index > 15)
+            if (item.index <= indexStart && item.index > 15)
             {
                 return spriteItem[5];
             }
@@ -420,28 +420,28 @@ public class ItemController : MonoBehaviour
         }
         else
         {
-            if (item.index <= index && item.index > index - ((6 * index) / 21))
+            if (item.index <= indexStart && item.index > indexStart - ((6 * indexStart) / 21))
             {
                 return spriteItem[5];
             }
 
-            else if (item.index <= index - ((6 * index) / 21) && item.index > index - ((11 * index) / 21))
+            else if (item.index <= indexStart - ((6 * indexStart) / 21) && item.index > indexStart - ((11 * indexStart) / 21))
             {
                 return spriteItem[4];
             }
 
-            else if (item.index <= index - ((11 * index) / 21) && item.index > index - ((15 * index) / 21))
+            else if (item.index <= indexStart - ((11 * indexStart) / 21) && item.index > indexStart - ((15 * indexStart) / 21))
             {
 
                 return spriteItem[3];
             }
 
-            else if (item.index <= index - ((15 * index) / 21) && item.index > index - ((18 * index) / 21))
+            else if (item.index <= indexStart - ((15 * indexStart) / 21) && item.index > indexStart - ((18 * indexStart) / 21))
             {
                 return spriteItem[2];
             }
 
-            else if (item.index <= index - ((18 * index) / 21) && item.index > index - ((20 * index) / 21))
+            else if (item.index <= indexStart - ((18 * indexStart) / 21) && item.index > indexStart - ((20 * indexStart) / 21))
             {
                 return spriteItem[1];
             }

@@ -50,11 +50,11 @@ public class ObjectPools : Singleton<ObjectPools>
         {
             if (!listPool[index][i].activeInHierarchy)
             {
-                GameObject gameObject = listPool[index][i];
-                gameObject.SetActive(true);
-                gameObject.transform.position = position;
-                gameObject.transform.rotation = rotation;
-                return gameObject;
+                GameObject pooledObject = listPool[index][i];
+                pooledObject.SetActive(true);
+                pooledObject.transform.position = position;
+                pooledObject.transform.rotation = rotation;
+                return pooledObject;
             }
 
         }
