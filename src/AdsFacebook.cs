@@ -26,18 +26,15 @@ public class AdsFacebook
                 AudienceNetwork.AdSettings.AddTestDevice(deviceTest);
             }
         }
-        #region
-        if (strBanner != null)
-            switch (strBanner)
-            {
-                case "TOP":
-                    currentAdViewPosition = AdPosition.TOP;
-                    break;
-                case "BOTTOM":
-                    currentAdViewPosition = AdPosition.BOTTOM;
-                    break;
-            }
-        #endregion
+        switch (strBanner)
+        {
+            case "TOP":
+                currentAdViewPosition = AdPosition.TOP;
+                break;
+            case "BOTTOM":
+                currentAdViewPosition = AdPosition.BOTTOM;
+                break;
+        }
         // Create the banner's ad view
         if (adView) return;
         adView = new AdView(Config.FB_BANNER, AdSize.BANNER_HEIGHT_50);

@@ -13,7 +13,7 @@ public class AdsUnity
     {
         if (Advertisement.isSupported)
         {
-            Advertisement.Initialize(Config.UNITY_ID_APP, Config.MODE_TEST == 1 ? true : false);
+            Advertisement.Initialize(Config.UNITY_ID_APP, Config.MODE_TEST == 1);
         }
     }
 

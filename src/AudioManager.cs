@@ -14,7 +14,7 @@ public class AudioManager : Singleton<AudioManager>
     public float musicVolume = 0.7f;
     [HideInInspector]
     public float effectVolume = 1.0f;
-    public System.Collections.Generic.List<AudioSource> audioSources;
+    public List<AudioSource> audioSources;
     public AudioSource musicSource;
 
     [SerializeField]

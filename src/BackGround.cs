@@ -39,16 +39,15 @@ public class BackGround : Singleton<BackGround>
         // sizes 5x5 on 1080x1920 give 5*1920/1080 = 8.89, Y scale 1.78, returning 8.89.
         if (sizeBgX / sizeBgY > (float)Screen.width / (float)Screen.height)
         {
-            float newSenXBg = sizeBgX * Screen.height / Screen.width;
-            this.transform.localScale = new Vector3(1, newSenXBg / sizeBgY, 0);
-            return (float)(sizeBgX * Screen.height / Screen.width);
+            float newSizeBgY = sizeBgX * Screen.height / Screen.width;
+            this.transform.localScale = new Vector3(1, newSizeBgY / sizeBgY, 0);
+            return newSizeBgY;
         }
         else
         {
             // Otherwise the height is kept and the width is stretched to the screen aspect.
-            float newSenXBg = sizeBgY;
-            this.transform.localScale = new Vector3(newSenXBg * Screen.width / Screen.height / sizeBgX, 1, 0);
-            return (float)sizeBgY;
+            this.transform.localScale = new Vector3(sizeBgY * Screen.width / Screen.height / sizeBgX, 1, 0);
+            return sizeBgY;
         }
 
     }

@@ -46,15 +46,15 @@ public class DialogManager : Singleton<DialogManager> {
             www.Dispose();
             string chuoiJSON = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
             JSONNode uresult = JSON.Parse(chuoiJSON);
-            string link = (string)uresult["link"];
-            string text = (string)uresult["text"];
+            string link = uresult["link"];
+            string text = uresult["text"];
 
-            string linkads = (string)uresult["linkpr"];
-            string imageads = (string)uresult["imgpr"];
+            string linkads = uresult["linkpr"];
+            string imageads = uresult["imgpr"];
 
             if (link.Length > 0 && text.Length > 0) {
                 dialogPBM.SetActive(true);
-                textDialogPBM.text = text.ToString();
+                textDialogPBM.text = text;
                 linkUpgradePBM = link;
             }
 

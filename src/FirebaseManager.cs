@@ -22,13 +22,13 @@ public class FirebaseManager : Singleton<FirebaseManager>
     // Use this for initialization
     void Awake()
     {
-        if (Singleton<FirebaseManager>.instance == null)
+        if (instance == null)
         {
 
-            Singleton<FirebaseManager>.instance = this;
+            instance = this;
             DontDestroyOnLoad(this.gameObject);
         }
-        else if (Singleton<FirebaseManager>.instance != null)
+        else if (instance != null)
         {
             Destroy(this.gameObject);
         }

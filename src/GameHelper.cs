@@ -59,15 +59,13 @@ public class GameHelper
     public static int GetWidthBanner()
     {
         AndroidJavaClass activityClass = new AndroidJavaClass("com.helper.GameHelper");
-        int width = activityClass.CallStatic<int>("GetWithBanner");
-        return width;
+        return activityClass.CallStatic<int>("GetWithBanner");
     }
 
     public static int GetHeightBanner()
     {
         AndroidJavaClass activityClass = new AndroidJavaClass("com.helper.GameHelper");
-        int height = activityClass.CallStatic<int>("GetHeighBanner");
-        return height;
+        return activityClass.CallStatic<int>("GetHeighBanner");
     }
 
     public static string GetDeviceTestAdmob()

@@ -293,8 +293,7 @@ public class GameManager : Singleton<GameManager> {
         AudioManager.Instance.Play("ClickButton");
         gameState = GameState.Play;
         // Phát ra tín hiệu raonomr level
-        int paramObject = UnityEngine.Random.Range(5, 10);
-        ObjectGenerator.Instance.indexItemPool = paramObject;
+        ObjectGenerator.Instance.indexItemPool = UnityEngine.Random.Range(5, 10);
         // Nếu image thì tắt
         HideImageUpgrade();
         panelGameMenu.SetActive(false);
@@ -324,8 +323,7 @@ public class GameManager : Singleton<GameManager> {
         }
         indexShowAds++;
         // Phát ra tín hiệu raonomr level
-        int paramObject = UnityEngine.Random.Range(5, 10);
-        ObjectGenerator.Instance.indexItemPool = paramObject;
+        ObjectGenerator.Instance.indexItemPool = UnityEngine.Random.Range(5, 10);
         imageButtonMenu.SetActive(false);
         HideImageUpgrade();
         panelComplete.SetActive(false);
@@ -355,7 +353,7 @@ public class GameManager : Singleton<GameManager> {
             // already shown.
             if (!PlayerPrefs.HasKey(DateRate) || DateTime.Now.Day != PlayerPrefs.GetFloat(DateRate))
             {
-                PlayerPrefs.SetFloat(DateRate, (float)DateTime.Now.Day);
+                PlayerPrefs.SetFloat(DateRate, DateTime.Now.Day);
                 panelRate.SetActive(true);
                 textRate.text = "If you like this game, please rate us on Google Play!";
                 isPanelGameOver = true;

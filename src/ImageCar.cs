@@ -9,9 +9,8 @@ public class ImageCar : MonoBehaviour {
     public bool isBlock = true;
     void Awake()
     {
-        int iscar_1 = PlayerPrefs.GetInt(strImageCar, 0);
         // The first car is always unlocked; any other car needs a nonzero value under its key.
-        if (iscar_1 == 0 && strImageCar != "ImageCar1")
+        if (PlayerPrefs.GetInt(strImageCar, 0) == 0 && strImageCar != "ImageCar1")
         {
             isBlock = true;
         }

@@ -221,8 +221,7 @@ public class ItemController : MonoBehaviour
                 // time it is used.
                 ResetParam();
 
-                int indexObjectRandom = (int)ObjectPoolID.Effect_1;
-                Singleton<ObjectPools>.Instance.GetPooledObject(indexObjectRandom, this.transform.position, Quaternion.identity);
+                Singleton<ObjectPools>.Instance.GetPooledObject((int)ObjectPoolID.Effect_1, this.transform.position, Quaternion.identity);
                 // Returning here leaves out GetTextIndex, because the ball has already gone back
                 // to the pool.
                 return;

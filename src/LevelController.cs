@@ -135,13 +135,13 @@ public class LevelController : Singleton<LevelController>
     /// </summary>
     void GetPathData()
     {
-        string path = System.IO.Path.Combine(Application.streamingAssetsPath, "Level.bytes");
+        string path = Path.Combine(Application.streamingAssetsPath, "Level.bytes");
 
         WWW reader = new WWW(path);
         while (!reader.isDone) { }
 
         string pathInAndroid = Application.persistentDataPath + "/Level";
-        System.IO.File.WriteAllBytes(pathInAndroid, reader.bytes);
+        File.WriteAllBytes(pathInAndroid, reader.bytes);
         pathData = pathInAndroid;
     }
 

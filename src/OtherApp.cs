@@ -94,9 +94,9 @@ public class OtherApp : Singleton<OtherApp> {
             int countData = listData.Count;
             for (int i = 0; i < countData; i++) {
                 ModelApp modelApp = new ModelApp();
-                modelApp.name = (string)listData[i]["name"];
-                modelApp.link = (string)listData[i]["linkdown"];
-                modelApp.img = (string)listData[i]["linkpic"];
+                modelApp.name = listData[i]["name"];
+                modelApp.link = listData[i]["linkdown"];
+                modelApp.img = listData[i]["linkpic"];
 
                 listApp.Add(modelApp);
             }
